@@ -41,11 +41,19 @@ public class PhotoTests
         var transform = (CompositeTransform)phone.Find<Image>("image").RenderTransform;
         Assert.Equal((90, 0.5), (transform.Rotation, transform.ScaleX));
         phone.Tap("save");
-        var saved = Phone.Saved("Photos/image0.jpeg");
-        // Turned to 48x64, then scaled by the size taken before rotation.
-        Assert.Equal((32, 48), (saved.Width, saved.Height));
-        Assert.True(IsBlue(saved.GetPixel(28, 2)));
-        Assert.False(IsBlue(saved.GetPixel(28, 45)));
+        // The pending angle and scale are used up: a second save writes the same picture.
+        Assert.Equal((0, 1.0), (transform.Rotation, phone.Find<Slider>("scaleXSlider").Value));
+        phone.Tap("save");
+        foreach (var saved in new[] { Phone.Saved("Photos/image0.jpeg"), Phone.Saved("Photos/image1.jpeg") })
+        {
+            // Turned to 48x64, then scaled by the size taken before rotation.
+            Assert.Equal((32, 48), (saved.Width, saved.Height));
+            Assert.True(IsBlue(saved.GetPixel(28, 2)));
+            Assert.False(IsBlue(saved.GetPixel(28, 45)));
+        }
+        phone.Find<Button>("rotateRightButton").Command.Execute(null);
+        phone.Tap("load", Phone.Picture());
+        Assert.Equal(0, transform.Rotation);
     }
 
     [Fact]
@@ -102,7 +110,7 @@ public class PhotoTests
     public void SaveToMediaPutsImageJpegIntoThePictureLibrary()
     {
         var library = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures, Environment.SpecialFolderOption.DoNotVerify), "Saved Pictures", "Image.jpeg");
-        File.Delete(library);
+        if (File.Exists(library)) File.Delete(library);
         var phone = new Phone();
         phone.Tap("load", Phone.Picture());
         phone.Tap("save to media");

@@ -224,8 +224,8 @@ namespace ImageManipulator.ViewModels
                             // The copy is taken before any drawing so ResetChanges can restore the
                             // picked photo.
                             _copyImage = bit.Clone();
-                            // Fields are reset directly, so no change notifications are raised for
-                            // angle or scale.
+                            // Angle and scale are reset through their properties, so the view's
+                            // transform and sliders follow.
                             CleanTransforms();
                             GeneralTransform gt = Application.Current.RootVisual.TransformToVisual(mainPage.scrollV);
                             Point p = gt.Transform(new Point(0, 0));
@@ -274,6 +274,7 @@ namespace ImageManipulator.ViewModels
                 _sourceImage = _sourceImage.Rotate(_rotateAngle);
 
                 _sourceImage = _sourceImage.Resize((int)(_scaleRatioX * width), (int)(_scaleRatioY * height), WriteableBitmapExtensions.Interpolation.Bilinear);
+                CleanTransforms();
                 var photosPath = App.ApplicationSettings.PHOTOS_DIRNAME + "/";
                 var imageNameFormat = "image{0}.jpeg";
 
@@ -338,14 +339,14 @@ namespace ImageManipulator.ViewModels
 
         private void CleanTransforms()
         {
-            this._rotateAngle = 0;
-            this._scaleRatioX = 1;
-            this._scaleRatioY = 1;
+            this.RotateAngle = 0;
+            this.ScaleRatioX = 1;
+            this.ScaleRatioY = 1;
         }
 
         /// <summary>
-        /// Applies the pending rotation and scale to the field directly, with no property
-        /// notification; the displayed bitmap reference is replaced.
+        /// Applies the pending rotation and scale to the field directly, then resets them, which
+        /// shows the replaced bitmap.
         /// </summary>
         private void Transform()
         {
@@ -355,7 +356,7 @@ namespace ImageManipulator.ViewModels
             _sourceImage = _sourceImage.Rotate(_rotateAngle);
 
             _sourceImage = _sourceImage.Resize((int)(_scaleRatioX * width), (int)(_scaleRatioY * height), WriteableBitmapExtensions.Interpolation.Bilinear);
-            
+            CleanTransforms();
         }
 
         internal void SaveImageToMedia()
